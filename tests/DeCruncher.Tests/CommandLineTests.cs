@@ -1,6 +1,7 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Resources;
 using Cruncher;
 using Xunit;
 
@@ -94,6 +95,17 @@ namespace DeCruncher.Tests
             Assert.Equal(ExitCode(CrunchResultType.Exception), Run(out string output, "/I:in.js", "/O:out.js"));
             Assert.Contains("Файл out.js уже существует. Перезаписать?", output);
             Assert.Equal("old", ReadOutput("out.js"));
+        }
+
+        [Fact]
+        public void PrintsHelpWhenInputOrOutputIsMissing()
+        {
+            string help = new ResourceManager("DeCruncher.Properties.Resources", typeof(JSDeCruncher).Assembly).GetString("Help");
+            Assert.Contains("/IO:", help);
+            Assert.Equal(ExitCode(CrunchResultType.InsufficientParameters), Run(out string output));
+            Assert.Equal(help, output);
+            Assert.Equal(ExitCode(CrunchResultType.InsufficientParameters), Run(out output, "/I:in.js"));
+            Assert.Equal(help, output);
         }
 
         [Fact]
