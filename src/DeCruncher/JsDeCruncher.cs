@@ -14,7 +14,7 @@ namespace DeCruncher
         }
         /// <summary>
         /// Characters accumulate into key until a separator is met; the separator and the pending
-        /// key are emitted together. Text after the last separator is never appended.
+        /// key are emitted together. Text after the last separator is appended at the end.
         /// </summary>
         public override string DeCrunch(string code)
         {
@@ -32,6 +32,7 @@ namespace DeCruncher
                     key += code[charIndex];
                 }
             }
+            sb.Append(key);
             return sb.ToString();
         }
 
@@ -118,10 +119,7 @@ namespace DeCruncher
                         // one line.
                         if (code.IndexOf(';', charIndex, blockEnd - charIndex) == -1)
                         {
-                            // Copies from index, not charIndex, with length blockEnd - charIndex +
-                            // 1; the two differ once earlier characters in the run have been
-                            // consumed.
-                            sb.Append(code.Substring(index, blockEnd - charIndex + 1));
+                            sb.Append(code.Substring(charIndex, blockEnd - charIndex + 1));
                             charIndex = blockEnd;
                         }
                         else

@@ -52,11 +52,11 @@ namespace DeCruncher.Tests
         [Fact]
         public void DeCrunchesJavaScriptFile()
         {
-            string code = "function f(a){if(a){a++;}return a;}";
+            string code = "function f(a){if(a){a++;}return a;}var b=f(1)+1";
             File.WriteAllText(PathOf("in.js"), code);
             Assert.Equal(0, Run(out string output, "/I:in.js", "/O:out.js"));
             string result = ReadOutput("out.js");
-            Assert.Equal("function f(a){\n\tif(a){\n\t\ta++;\n\t}\n\treturn a;\n}\n", result);
+            Assert.Equal("function f(a){\n\tif(a){\n\t\ta++;\n\t}\n\treturn a;\n}\nvar b=f(1)+1", result);
             Assert.Contains(string.Format("I:{0}\r\nO:{1}\r\n%:", code.Length, File.ReadAllText(PathOf("out.js")).Length), output);
         }
 

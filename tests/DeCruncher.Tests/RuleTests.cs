@@ -23,6 +23,18 @@ namespace DeCruncher.Tests
         }
 
         [Fact]
+        public void JsDeCrunchKeepsTextAfterLastSeparator()
+        {
+            Assert.Equal("var a=1;\nvar b=a+2", DeCrunch(new JSDeCruncher(), "var a=1;var b=a+2"));
+        }
+
+        [Fact]
+        public void JsDeCrunchCopiesInlineBlockThatFollowsSemicolon()
+        {
+            Assert.Equal("x();\n{}a()", DeCrunch(new JSDeCruncher(), "x();{}a()"));
+        }
+
+        [Fact]
         public void CssDeCrunchIndentsByNesting()
         {
             Assert.Equal("@media x\n{\n\ta\n{\n\t\tb:c\n}\n\t\n}\n", DeCrunch(new CssDeCruncher(), "@media x{a{b:c}}"));
