@@ -61,7 +61,7 @@ namespace Cruncher
                     if (answer.KeyChar != 'y' && answer.KeyChar != 'Y')
                         result = CrunchResultType.DoNotOverwriteOutFile;
                 }
-                else if (Type == CrunchType.Undefined)
+                if (result == CrunchResultType.Success && Type == CrunchType.Undefined)
                     result = CrunchResultType.CrunchTypeUndefined;
                 return result;
             }
@@ -128,8 +128,8 @@ namespace Cruncher
         public static void ShowStatistics(int inLength, int outLength)
         {
             // Percentage saved is computed in integer arithmetic; e.g. 200 in and 150 out gives
-            // 100 - 75 = 25. An empty input divides by zero.
-            Console.WriteLine(string.Format(System.Globalization.CultureInfo.InvariantCulture, "I:{0}\r\nO:{1}\r\n%:{2}", inLength, outLength, 100 - 100 * outLength / inLength));
+            // 100 - 75 = 25. An empty input shows 0.
+            Console.WriteLine(string.Format(System.Globalization.CultureInfo.InvariantCulture, "I:{0}\r\nO:{1}\r\n%:{2}", inLength, outLength, inLength == 0 ? 0 : 100 - 100 * outLength / inLength));
         }
 
         public string GetArgKeyValue(string key)
