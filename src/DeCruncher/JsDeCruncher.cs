@@ -63,7 +63,7 @@ namespace DeCruncher
                             break;
                         }
                     }
-                    else if (code[index - 1] == '=' || code[index - 1] == ':' || code[index - 1] == '(')
+                    else if (index > 0 && (code[index - 1] == '=' || code[index - 1] == ':' || code[index - 1] == '('))
                     {
                         int endOfRegEx = Utils.GetEndOfRegEx(code, index);
                         result = keyword + code.Substring(index, endOfRegEx - index + 1);

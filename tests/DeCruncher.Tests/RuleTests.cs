@@ -17,6 +17,7 @@ namespace DeCruncher.Tests
         [InlineData("for(i=0;i<2;i++){a();b();}", "for(i=0;i<2;i++){\n\ta();\n\tb();\n}\n")]
         [InlineData("var o={a:1};", "var o={a:1};\n")]
         [InlineData("a={b:function(){c();}};", "a={\n\tb:function(){\n\t\tc();\n\t}\n};\n")]
+        [InlineData("//a\nb();", "//a\nb();\n")]
         public void JsDeCrunchLaysOutCode(string code, string expected)
         {
             Assert.Equal(expected, DeCrunch(new JSDeCruncher(), code));
