@@ -32,14 +32,14 @@ namespace DeCruncher
 
         private static void WorkProc(CrunchArgs args)
         {
-            DeCruncherBase uncruncher = null;
+            DeCruncherBase decruncher = null;
             switch (args.Type)
             {
                 case CrunchType.JavaScript:
-                    uncruncher = DeCruncherBase.FromFile<JSDeCruncher>(args.InputFile);
+                    decruncher = DeCruncherBase.FromFile<JSDeCruncher>(args.InputFile);
                     break;
                 case CrunchType.Css:
-                    uncruncher = DeCruncherBase.FromFile<CssDeCruncher>(args.InputFile);
+                    decruncher = DeCruncherBase.FromFile<CssDeCruncher>(args.InputFile);
                     break;
                 // Html and any other type end here, and no output file is written.
                 default:
@@ -48,10 +48,10 @@ namespace DeCruncher
             }
             using (System.IO.StreamWriter sw = new System.IO.StreamWriter(args.OutputFile, false))
             {
-                sw.Write(uncruncher.Output);
+                sw.Write(decruncher.Output);
             }
             // Reading Output again uses the cached result unless it was empty.
-            CrunchArgs.ShowStatistics(uncruncher.Input.Length, uncruncher.Output.Length);
+            CrunchArgs.ShowStatistics(decruncher.Input.Length, decruncher.Output.Length);
         }
     }
 }
