@@ -32,11 +32,11 @@ namespace Cruncher
             private set { _type = value; }
         }
 
-        private bool _forceOverwrite;
+        private bool _yesToAll;
         public bool YesToAll
         {
-            get { return _forceOverwrite; }
-            private set { _forceOverwrite = value; }
+            get { return _yesToAll; }
+            private set { _yesToAll = value; }
         }
 
         /// <summary>
@@ -93,7 +93,7 @@ namespace Cruncher
                 if (string.IsNullOrEmpty(typeValue))
                     type = CrunchType.Auto;
                 else
-                    type = (CrunchType)Enum.Parse(typeof(CrunchType), GetArgKeyValue("T"), true);
+                    type = (CrunchType)Enum.Parse(typeof(CrunchType), typeValue, true);
                 if (type == CrunchType.Auto)
                 {
                     // With Auto, or no /T:, the type comes from the input extension. Html is
