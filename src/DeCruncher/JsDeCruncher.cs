@@ -58,7 +58,7 @@ namespace DeCruncher
                         int commentIndex = code.IndexOf("*/", index + 1);
                         if (commentIndex > -1)
                         {
-                            result = keyword + code.Substring(index, commentIndex - index + 2); ;
+                            result = keyword + code.Substring(index, commentIndex - index + 2);
                             index = commentIndex + 1;
                             break;
                         }
@@ -90,9 +90,9 @@ namespace DeCruncher
                     // A for header is copied whole so its semicolons do not break lines.
                     if (breakChar == '(' && keyword.Equals("for", StringComparison.InvariantCultureIgnoreCase))
                     {
-                        int endOfStub = Utils.GetEndOfBlock(code, index, breakChar, ')');
-                        result = keyword + code.Substring(index, endOfStub - index + 1);
-                        index = endOfStub;
+                        int endOfHeader = Utils.GetEndOfBlock(code, index, breakChar, ')');
+                        result = keyword + code.Substring(index, endOfHeader - index + 1);
+                        index = endOfHeader;
                     }
                     else
                         result = keyword + breakChar;
